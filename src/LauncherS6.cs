@@ -14,7 +14,7 @@ namespace DorviRen {
         /// </summary>
         const string EXE_JOGO = "DorviRen.exe";
         const string EXE_JOGO_ANTIGO = "MuMono.exe";
-        const string NOME_LAUNCHER = "DorviRen-S6.exe";
+        internal const string NOME_LAUNCHER = "DorviRen-S6.exe";
         const string PASTA_PADRAO = @"C:\Jogos\DorviRen S6";
 
         Button btn;
@@ -435,8 +435,9 @@ namespace DorviRen {
 
         void Jogar() {
             string exe = ExeDoJogo();
-            // Clicks are also ignored while the button is disabled during an update.
-            if (exe == null || !btn.Enabled) return;
+            // Clicks are also ignored while the button is disabled during an update, and while it
+            // is a retry button, whose click TentarDeNovo handles.
+            if (exe == null || !btn.Enabled || btn.Text != "JOGAR") return;
             SalvarOpcoes();   // grava as opcoes antes de iniciar o jogo
             try {
                 Process.Start(new ProcessStartInfo(exe) { WorkingDirectory = pasta, UseShellExecute = true });
