@@ -351,7 +351,7 @@ namespace DorviRen {
             string pf = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles);
             string pf86 = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86);
             // The comparison ignores case, so any casing of a Program Files path is rejected.
-            if (destino.StartsWith(pf, StringComparison.OrdinalIgnoreCase) ||
+            if ((pf.Length > 0 && destino.StartsWith(pf, StringComparison.OrdinalIgnoreCase)) ||
                 (pf86.Length > 0 && destino.StartsWith(pf86, StringComparison.OrdinalIgnoreCase))) {
                 UiHelper.Erro("Não instale em \"Arquivos de Programas\": o jogo precisa gravar "
                       + "na própria pasta. Use, por exemplo, C:\\Jogos.");
