@@ -42,11 +42,10 @@ namespace DorviRen.Tests {
             py.WaitForExit();
         }
 
-        public string Arquivo(string caminho, string texto) {
+        public void Arquivo(string caminho, string texto) {
             string f = Path.Combine(Pasta, caminho);
             Directory.CreateDirectory(Path.GetDirectoryName(f));
             File.WriteAllText(f, texto);
-            return f;
         }
 
         public void Dispose() { Parar(); }
