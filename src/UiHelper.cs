@@ -147,13 +147,13 @@ namespace DorviRen {
         // falhar — inclusive o "nao deu tempo de executar" quando a janela fecha
         // no meio. Por isso, tudo que mexe no formulario vai por aqui.
         public static void Invocar(Form f, Action a) {
-            try {
-                if (f.IsDisposed) return;
-                // Off the UI thread the action is queued and runs later. On the UI thread it runs
-                // at once.
-                if (f.InvokeRequired) f.BeginInvoke(a);
-                else a();
-            } catch { }
+            if (f.IsDisposed) return;
+            // Off the UI thread the action is queued and runs later, and a failed queueing is
+            // ignored. On the UI thread it runs at once. With no window handle, as while the form
+            // closes, the thread can't be told and the action is dropped.
+            if (f.InvokeRequired) {
+                try { f.BeginInvoke(a); } catch { }
+            } else if (f.IsHandleCreated) a();
         }
     }
 }
