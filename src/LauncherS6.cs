@@ -69,7 +69,7 @@ namespace DorviRen {
             UiHelper.Arte(this);
             UiHelper.Cabecalho(this, "Season 6 · PC");
 
-            lbPasta = UiHelper.Rotulo("Pasta do jogo", 408, 100, UiHelper.ColumnWidth, UiHelper.Muted);
+            lbPasta = UiHelper.Rotulo("Pasta do jogo", UiHelper.ColumnX, 100, UiHelper.ColumnWidth, UiHelper.Muted);
             Controls.Add(lbPasta);
             txPasta = new TextBox();
             txPasta.Location = new Point(UiHelper.ColumnX, 122);
