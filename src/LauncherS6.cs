@@ -107,9 +107,9 @@ namespace DorviRen {
                 delegate { UiHelper.Abrir(UiHelper.SITE + "/cadastro.php"); });
             UiHelper.Link(this, "Esqueci a senha", lkConta.Left + lkConta.PreferredWidth + 14, 404,
                 delegate { UiHelper.Abrir(UiHelper.SITE + "/recuperar.php"); });
-            LinkLabel lkRes = UiHelper.Link(this, "Celular (Android)", UiHelper.ColumnX, 428,
+            LinkLabel lkCelular = UiHelper.Link(this, "Celular (Android)", UiHelper.ColumnX, 428,
                 delegate { UiHelper.Abrir(UiHelper.SITE + "/download.php"); });
-            UiHelper.Link(this, "Pasta do jogo", lkRes.Left + lkRes.PreferredWidth + 14, 428,
+            UiHelper.Link(this, "Pasta do jogo", lkCelular.Left + lkCelular.PreferredWidth + 14, 428,
                 delegate { UiHelper.Abrir(pasta); });
 
             MostrarModo();
