@@ -258,9 +258,9 @@ namespace DorviRen {
                 int r = resLista[i];
                 // In window mode, entries that TelaS6 says don't fit the window are still listed,
                 // but they are labelled.
-                bool so = janela && !TelaS6.CabeEmJanela(r, zoom);
+                bool naoCabe = janela && !TelaS6.CabeEmJanela(r, zoom);
                 cbRes.Items.Add(OpcoesJogoS6.RES_W[r] + " x " + OpcoesJogoS6.RES_H[r]
-                    + (so ? "  (maior que a tela)" : ""));
+                    + (naoCabe ? "  (maior que a tela)" : ""));
                 if (OpcoesJogoS6.RES_W[r] == w && OpcoesJogoS6.RES_H[r] == h) idx = i;
             }
             cbRes.SelectedIndex = idx;
